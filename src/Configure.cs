@@ -1,3 +1,5 @@
+using System;
+
 namespace suixingPay
 {
     /// <summary>
@@ -28,12 +30,12 @@ namespace suixingPay
         /// <summary>
         /// 请求
         /// </summary>
-        public static string Url => Dev ? devApi : api;
+        public static string Url => Environment.GetEnvironmentVariable("SXPAY_URL") ?? (Dev ? devApi : api);
 
         /// <summary>
         /// 商户私钥
         /// </summary>
-        public const string privateKey = "YOUR_MERCHANT_PRIVATE_KEY";
+        public static readonly string privateKey = Environment.GetEnvironmentVariable("SXPAY_PRIVATE_KEY") ?? "YOUR_MERCHANT_PRIVATE_KEY";
 
         /// <summary>
         /// 商户公钥
@@ -43,6 +45,6 @@ namespace suixingPay
         /// <summary>
         /// 随行公钥
         /// </summary>
-        public const string suixin_public_key = "MIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEAjo1+KBcvwDSIo+nMYLeOJ19Ju4ii0xH66ZxFd869EWFWk/EJa3xIA2+4qGf/Ic7m7zi/NHuCnfUtUDmUdP0JfaZiYwn+1Ek7tYAOc1+1GxhzcexSJLyJlR2JLMfEM+rZooW4Ei7q3a8jdTWUNoak/bVPXnLEVLrbIguXABERQ0Ze0X9Fs0y/zkQFg8UjxUN88g2CRfMC6LldHm7UBo+d+WlpOYH7u0OTzoLLiP/04N1cfTgjjtqTBI7qkOGxYs6aBZHG1DJ6WdP+5w+ho91sBTVajsCxAaMoExWQM2ipf/1qGdsWmkZScPflBqg7m0olOD87ymAVP/3Tcbvi34bDfwIDAQAB";
+        public static readonly string suixin_public_key = Environment.GetEnvironmentVariable("SXPAY_PUBLIC_KEY") ?? "MIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEAjo1+KBcvwDSIo+nMYLeOJ19Ju4ii0xH66ZxFd869EWFWk/EJa3xIA2+4qGf/Ic7m7zi/NHuCnfUtUDmUdP0JfaZiYwn+1Ek7tYAOc1+1GxhzcexSJLyJlR2JLMfEM+rZooW4Ei7q3a8jdTWUNoak/bVPXnLEVLrbIguXABERQ0Ze0X9Fs0y/zkQFg8UjxUN88g2CRfMC6LldHm7UBo+d+WlpOYH7u0OTzoLLiP/04N1cfTgjjtqTBI7qkOGxYs6aBZHG1DJ6WdP+5w+ho91sBTVajsCxAaMoExWQM2ipf/1qGdsWmkZScPflBqg7m0olOD87ymAVP/3Tcbvi34bDfwIDAQAB";
     }
 }

@@ -43,7 +43,7 @@ namespace suixingPay
         /// <param name="body"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public static string GenSign(SortedDictionary<string, string> body, string key = Configure.privateKey)
+        public static string GenSign(SortedDictionary<string, string> body, string key = null)
         {
             StringBuilder sb = new StringBuilder();
 
@@ -59,7 +59,7 @@ namespace suixingPay
             // Sets a static field shared by all callers before signing.
             KsSecurity.RSA.securityType = KsSecurity.RSA.Classifty.RSA;
 
-            return KsSecurity.RSA.SHA1WithRSA(str, key);
+            return KsSecurity.RSA.SHA1WithRSA(str, key ?? Configure.privateKey);
         }
 
         static string ObjectToJSON(object obj)
