@@ -32,7 +32,7 @@ namespace suixingPay
             // left out. For example, query with a null ordNo sends no ordNo key at all.
             param.Add("reqData", JsonConvert.SerializeObject(reqData, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
 
-            var signParam = "YOUR_RSA_PRIVATE_KEY";
+            var signParam = Configure.privateKey;
             //生成签名
             var sign = SignatureUtility.GenSign(param, signParam);
             // The sign is added only after GenSign has run, so it is never part of its own signed
@@ -374,7 +374,7 @@ namespace suixingPay
         /// </summary>
         public QueryRefundResult queryRefund(string mch_no, string out_refund_sheet_no, string refund_no)
         {
-            string url = "order/reverseScan";
+            string url = "query/refundQuery";
             //请求数据
             JObject reqData = new JObject();
             reqData.Add("mno", mch_no);
@@ -475,10 +475,31 @@ namespace suixingPay
             reqData.Add("origOrderNo", out_sheet_no);
             reqData.Add("origUuid", sheet_no);
 
-            // The reply is not parsed. The returned CloseResult carries only its default values.
             var param = CommonParam(reqData);
             var strJson = HttpHelper.Post(url, param);
+            CommonResponseMessage respData = JsonConvert.DeserializeObject<CommonResponseMessage>(strJson);
             CloseResult closeResult = new CloseResult();
+            if (respData.code != "0000")
+            {
+                closeResult.return_code = "FAIL";
+                closeResult.return_msg = respData.msg;
+                return closeResult;
+            }
+            if (!SignatureUtility.VerifySign(strJson))
+            {
+                closeResult.return_code = "FAIL";
+                closeResult.return_msg = "验签失败";
+                return closeResult;
+            }
+            closeResult.return_code = "SUCCESS";
+            if (respData.respData["bizCode"].ToString() != "0000")
+            {
+                closeResult.result_code = "FAIL";
+                closeResult.result_msg = respData.respData["bizMsg"].ToString();
+                return closeResult;
+            }
+            closeResult.result_code = "SUCCESS";
+            closeResult.state = PayState.CANCEL;
             return closeResult;
         }
 

@@ -53,6 +53,8 @@ namespace IKsPayBasic
 
     public class CloseResult
     {
+        public string return_code, return_msg, result_code, result_msg;
+        public PayState state;
     }
 
     public static class CommonHandler
