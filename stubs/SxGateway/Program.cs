@@ -69,7 +69,7 @@ string Handle(string path, JObject req)
             orders.Add(order);
             return Reply(req, new JObject { ["bizCode"] = "0000", ["bizMsg"] = "成功", ["ordNo"] = order.OrdNo, ["uuid"] = order.Uuid });
         case "query/tradeQuery":
-            order = orders.FirstOrDefault(o => o.Mno == mno && (o.OrdNo == F("ordNo") || o.Uuid == F("sxfUuid") || o.TransactionId == F("transactionId")));
+            order = orders.FirstOrDefault(o => o.Mno == mno && (o.OrdNo == F("ordNo") || o.Uuid == F("sxfUuid") || (o.TransactionId != null && o.TransactionId == F("transactionId"))));
             return Reply(req, order == null ? Biz("订单不存在") : Trade(order, "成功"));
         case "order/refund":
             order = orders.FirstOrDefault(o => o.Mno == mno && o.TranSts == "SUCCESS" && (o.OrdNo == F("origOrderNo") || o.Uuid == F("origSxfUuid")));
