@@ -93,7 +93,7 @@ string Handle(string path, JObject req)
                 ["transacionId"] = found.TransactionId, ["origOrdNo"] = found.Order.OrdNo, ["origUuid"] = found.Order.Uuid,
                 ["totalAmount"] = Yuan(found.Order.Amt), ["refundAmount"] = Yuan(found.Amt), ["payTime"] = found.Time,
             });
-        default:
+        default: // query/close
             order = orders.FirstOrDefault(o => o.Mno == mno && (o.OrdNo == F("origOrderNo") || o.Uuid == F("origUuid")));
             if (order == null) return Reply(req, Biz("订单不存在"));
             if (order.TranSts == "SUCCESS") return Reply(req, Biz("订单已支付，不能关闭"));
