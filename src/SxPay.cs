@@ -428,7 +428,7 @@ namespace suixingPay
             // totalAmount and refundAmount come back in yuan and are stored in fen.
             qrr.order_total = Convert.ToInt32(Convert.ToSingle(respData1["totalAmount"].ToString()) * 100);
             qrr.out_refund_sheet_no = respData1["ordNo"].ToString();
-            qrr.out_transaction_id = respData1["transacionId"].ToString();
+            qrr.out_transaction_id = respData1["transactionId"].ToString();
             qrr.out_sheet_no = respData1["origOrdNo"].ToString();
             qrr.refund_sheet_no = respData1["sxfUuid"].ToString();
             qrr.total = Convert.ToInt32(Convert.ToSingle(respData1["refundAmount"].ToString()) * 100);

@@ -75,6 +75,7 @@ public class SxPayTests
         Assert.Equal(500, found.total);
         Assert.Equal(no, found.out_sheet_no);
         Assert.Equal(refund.out_refund_sheet_no, found.refund_sheet_no);
+        Assert.Equal(refund.out_transaction_id, found.out_transaction_id);
     }
 
     [Fact]

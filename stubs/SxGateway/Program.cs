@@ -90,7 +90,7 @@ string Handle(string path, JObject req)
             return Reply(req, new JObject
             {
                 ["bizCode"] = "0000", ["bizMsg"] = "成功", ["tranSts"] = "REFUNDSUC", ["ordNo"] = found.OrdNo, ["sxfUuid"] = found.Uuid,
-                ["transacionId"] = found.TransactionId, ["origOrdNo"] = found.Order.OrdNo, ["origUuid"] = found.Order.Uuid,
+                ["transactionId"] = found.TransactionId, ["origOrdNo"] = found.Order.OrdNo, ["origUuid"] = found.Order.Uuid,
                 ["totalAmount"] = Yuan(found.Order.Amt), ["refundAmount"] = Yuan(found.Amt), ["payTime"] = found.Time,
             });
         default: // query/close
