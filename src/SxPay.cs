@@ -233,7 +233,7 @@ namespace suixingPay
             refundResult.out_refund_sheet_no = respData1["sxfUuid"].ToString();
             // transactionId may be absent from the reply, so it is read with a null check.
             refundResult.out_transaction_id = respData1["transactionId"] == null ? null : respData1["transactionId"].ToString();
-            refundResult.refund_sheet_no = out_sheet_no;
+            refundResult.refund_sheet_no = refund_sheet_no;
             refundResult.refund_time = respData1["finishTime"].ToString();
             // amt comes back in yuan and is stored in fen. For example, 1.5 gives 150.
             refundResult.total = Convert.ToInt32(Convert.ToSingle(respData1["amt"]) * 100);

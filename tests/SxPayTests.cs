@@ -58,9 +58,10 @@ public class SxPayTests
     {
         var no = NewNo();
         var paid = Pay(no);
-        var refund = channel.refund(Mno, NewNo(), null, paid.out_transaction_id, null, "1234", "300");
+        var refundNo = NewNo();
+        var refund = channel.refund(Mno, refundNo, null, paid.out_transaction_id, null, "1234", "300");
         Assert.Equal(PayState.REFUND, refund.state);
-        Assert.Equal(no, refund.refund_sheet_no);
+        Assert.Equal(refundNo, refund.refund_sheet_no);
     }
 
     [Fact]
