@@ -19,7 +19,8 @@ namespace suixingPay
         {
             try
             {
-                var jobj = JsonConvert.DeserializeObject<Dictionary<string, object>>(message);
+                var jobj = JsonConvert.DeserializeObject<Dictionary<string, object>>(message,
+                    new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
 
                 var sign = jobj["sign"]?.ToString();
 
@@ -149,8 +150,8 @@ namespace suixingPay
                     str += ",";
                 }
             }
-            // Drops the trailing comma; an empty dictionary gives just "}".
-            str = str.ToString().Substring(0, str.Length - 1);
+            // Drops the trailing comma; an empty dictionary gives "{}".
+            str = str.TrimEnd(',');
             str += "}";
 
             return str;
