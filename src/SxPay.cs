@@ -319,12 +319,10 @@ namespace suixingPay
                 //业务响应参数
                 result.return_code = "SUCCESS";
                 result.result_code = "SUCCESS";
-                JObject respData1 = respData.respData;
                 result.error_msg = respData.bizMsg;
                 // settleAmt in yuan is converted to fen. For example, "0.01" gives 1, and null
                 // gives 0.
-                float xx = Convert.ToSingle(respData.settleAmt == null ? "0" : respData.settleAmt) * 100;
-                result.total = Convert.ToInt32(xx);
+                result.total = Convert.ToInt32(Convert.ToSingle(respData.settleAmt == null ? "0" : respData.settleAmt) * 100);
                 switch (respData.tranSts)
                 {
                     //交易成功
