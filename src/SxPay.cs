@@ -187,12 +187,12 @@ namespace suixingPay
                 return refundResult;
             }
             refundResult.return_code = "SUCCESS";
-            JObject respData1 = respData.respData;
+            JObject respBody = respData.respData;
             // bizCode 0001 means the refund was accepted but has not finished yet, so it counts as
             // a success in REFUNDING.
-            if (respData1["bizCode"].ToString() != "0000")
+            if (respBody["bizCode"].ToString() != "0000")
             {
-                if (respData1["bizCode"].ToString() == "0001")
+                if (respBody["bizCode"].ToString() == "0001")
                 {
                     refundResult.result_code = "SUCCESS";
                     refundResult.error_msg = "退款中";
@@ -201,13 +201,13 @@ namespace suixingPay
                 else
                 {
                     refundResult.result_code = "FAIL";
-                    refundResult.result_msg = respData1["bizMsg"].ToString();
+                    refundResult.result_msg = respBody["bizMsg"].ToString();
                 }
                 return refundResult;
             }
 
             refundResult.result_code = "SUCCESS";
-            switch (respData1["tranSts"].ToString())
+            switch (respBody["tranSts"].ToString())
             {
                 case "REFUNDSUC":
                     refundResult.state = PayState.REFUND;
@@ -225,19 +225,19 @@ namespace suixingPay
             }
             if (refundResult.state != PayState.REFUND)
             {
-                refundResult.error_msg = respData1["bizMsg"].ToString();
+                refundResult.error_msg = respBody["bizMsg"].ToString();
             }
             // -1 marks the balance as not reported by this channel.
             refundResult.balance = -1;
             refundResult.merchant_id = mch_no;
-            refundResult.out_refund_sheet_no = respData1["sxfUuid"].ToString();
+            refundResult.out_refund_sheet_no = respBody["sxfUuid"].ToString();
             // transactionId may be absent from the reply, so it is read with a null check.
-            refundResult.out_transaction_id = respData1["transactionId"] == null ? null : respData1["transactionId"].ToString();
+            refundResult.out_transaction_id = respBody["transactionId"] == null ? null : respBody["transactionId"].ToString();
             refundResult.refund_sheet_no = refund_sheet_no;
-            refundResult.refund_time = respData1["finishTime"].ToString();
+            refundResult.refund_time = respBody["finishTime"].ToString();
             // amt comes back in yuan and is stored in fen. For example, 1.5 gives 150.
-            refundResult.total = Convert.ToInt32(Convert.ToSingle(respData1["amt"]) * 100);
-            refundResult.open_id = CommonHandler.JsonString(respData1, "buyerId");
+            refundResult.total = Convert.ToInt32(Convert.ToSingle(respBody["amt"]) * 100);
+            refundResult.open_id = CommonHandler.JsonString(respBody, "buyerId");
             return refundResult;
 
         }
@@ -399,11 +399,11 @@ namespace suixingPay
 
 
             qrr.return_code = "SUCCESS";
-            JObject respData1 = respData.respData;
-            if (respData1["bizCode"].ToString() != "0000")
+            JObject respBody = respData.respData;
+            if (respBody["bizCode"].ToString() != "0000")
             {
                 // bizCode 2002 is treated as a refund still in progress, not as a failure.
-                if (respData1["bizCode"].ToString() == "2002")
+                if (respBody["bizCode"].ToString() == "2002")
                 {
                     qrr.result_code = "SUCCESS";
                     qrr.error_msg = "退款中";
@@ -412,7 +412,7 @@ namespace suixingPay
                 else
                 {
                     qrr.result_code = "FAIL";
-                    qrr.result_msg = respData1["bizMsg"].ToString();
+                    qrr.result_msg = respBody["bizMsg"].ToString();
                 }
 
                 return qrr;
@@ -424,14 +424,14 @@ namespace suixingPay
             qrr.balance = -1;
             qrr.merchant_id = mch_no;
             // totalAmount and refundAmount come back in yuan and are stored in fen.
-            qrr.order_total = Convert.ToInt32(Convert.ToSingle(respData1["totalAmount"].ToString()) * 100);
-            qrr.out_refund_sheet_no = respData1["ordNo"].ToString();
-            qrr.out_transaction_id = respData1["transactionId"].ToString();
-            qrr.out_sheet_no = respData1["origOrdNo"].ToString();
-            qrr.refund_sheet_no = respData1["sxfUuid"].ToString();
-            qrr.total = Convert.ToInt32(Convert.ToSingle(respData1["refundAmount"].ToString()) * 100);
+            qrr.order_total = Convert.ToInt32(Convert.ToSingle(respBody["totalAmount"].ToString()) * 100);
+            qrr.out_refund_sheet_no = respBody["ordNo"].ToString();
+            qrr.out_transaction_id = respBody["transactionId"].ToString();
+            qrr.out_sheet_no = respBody["origOrdNo"].ToString();
+            qrr.refund_sheet_no = respBody["sxfUuid"].ToString();
+            qrr.total = Convert.ToInt32(Convert.ToSingle(respBody["refundAmount"].ToString()) * 100);
 
-            switch (respData1["tranSts"].ToString())
+            switch (respBody["tranSts"].ToString())
             {
                 case "REFUNDSUC":
                     qrr.state = PayState.REFUND;
@@ -448,9 +448,9 @@ namespace suixingPay
                     qrr.state = PayState.REFUNDING;
                     break;
             }
-            qrr.sheet_no = respData1["origUuid"].ToString();
+            qrr.sheet_no = respBody["origUuid"].ToString();
             qrr.refund_total = -1;
-            qrr.refund_time = respData1["payTime"].ToString();
+            qrr.refund_time = respBody["payTime"].ToString();
             return qrr;
         }
 
