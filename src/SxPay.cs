@@ -32,9 +32,8 @@ namespace suixingPay
             // left out. For example, query with a null ordNo sends no ordNo key at all.
             param.Add("reqData", JsonConvert.SerializeObject(reqData, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
 
-            var signParam = Configure.privateKey;
             //生成签名
-            var sign = SignatureUtility.GenSign(param, signParam);
+            var sign = SignatureUtility.GenSign(param, Configure.privateKey);
             // The sign is added only after GenSign has run, so it is never part of its own signed
             // input.
             param.Add("sign", sign);
