@@ -107,10 +107,10 @@ namespace suixingPay
                     }
                 }
             }
-            var sign = query.ToString().Substring(0, query.Length - 1);
+            var content = query.ToString().Substring(0, query.Length - 1);
 
             // Removes CR, LF and tab from the whole content, values included.
-            return replaceStr(sign);
+            return replaceStr(content);
 
         }
 
